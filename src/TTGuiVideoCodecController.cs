@@ -82,6 +82,9 @@ public class TTGuiVideoCodecController : TTGuiControl
 		// Common Codecs
 		itsButton_H264.EventReleased += HandleH264Released;
 		itsButton_HEVC.EventReleased += HandleHEVCReleased;
+		itsButtonMacOS_ProRes422.EventReleased += HandleProRes422Released;
+		itsButtonMacOS_ProRes4444.EventReleased += HandleProRes4444Released;
+		itsButtonWindows_Hap.EventReleased += HandleHapReleased;
 
 		// Runs on start, on language change and on every enable, so these checks must be safe to
 		// repeat.
