@@ -4,7 +4,6 @@
 using System;
 using System.Collections.Generic;
 using System.Globalization;
-using System.Linq;
 using System.Reflection;
 using System.Text.RegularExpressions;
 using RenderHeads.Media.AVProMovieCapture;
@@ -36,7 +35,7 @@ public class Scene
 	}
 
 	/// <summary>
-	/// Builds the scene, fills the serialized fields and runs the first frame.
+	/// Builds the scene, fills its serialized fields and runs the first frame.
 	/// </summary>
 	public static Scene Build()
 	{

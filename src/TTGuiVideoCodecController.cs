@@ -42,6 +42,7 @@ public class TTGuiVideoCodecController : TTGuiControl
 
 	[Header("Windows")]
 	public TTGuiButton itsButtonWindows_Hap;
+	public TTGuiButton itsButtonWindows_Uncompressed;
 	public TTGuiButton itsButtonWindows_Lagarith;
 	public TTGuiButton itsLagarithSettingsButton;
 	public TMP_Text itsLagarithText;
@@ -85,6 +86,7 @@ public class TTGuiVideoCodecController : TTGuiControl
 		itsButtonMacOS_ProRes422.EventReleased += HandleProRes422Released;
 		itsButtonMacOS_ProRes4444.EventReleased += HandleProRes4444Released;
 		itsButtonWindows_Hap.EventReleased += HandleHapReleased;
+		itsButtonWindows_Uncompressed.EventReleased += HandleUncompressedReleased;
 
 		// Runs on start, on language change and on every enable, so these checks must be safe to
 		// repeat.
@@ -115,11 +117,9 @@ public class TTGuiVideoCodecController : TTGuiControl
 		itsButtonWindows_Lagarith.gameObject.SetActive(true);
 		bool hasCodec = HasCodecInstalled("Lagarith Lossless Codec");
 		itsButtonWindows_Lagarith.SetInteractable(hasCodec);
-		// Once it has been shown, the missing-codec text is never hidden here again, even if the
-		// codec is found on a later call.
+		itsLagarith_NoCodecText.gameObject.SetActive(hasCodec == false);
 		if (hasCodec == false)
 		{
-			itsLagarith_NoCodecText.gameObject.SetActive(true);
 			return;
 		}
 
@@ -165,20 +165,20 @@ public class TTGuiVideoCodecController : TTGuiControl
 	}
 
 	/// <summary>
-	/// Unlike the Lagarith path, this one has no once-only guard. Each call with the codec present
-	/// adds another HandleMJPEGReleased subscription.
+	/// Removes the HandleMJPEGReleased subscription before adding it, so repeat calls keep one.
 	/// </summary>
 	private void HandleMJPEGCodec()
 	{
 		bool hasCodec = HasCodecInstalled("MJPEG Compressor");
 		itsButtonOS_MJPEG.SetInteractable(hasCodec);
 
+		itsMJPEG_NoCodecText.gameObject.SetActive(hasCodec == false);
 		if (hasCodec == false)
 		{
-			itsMJPEG_NoCodecText.gameObject.SetActive(true);
 			return;
 		}
 
+		itsButtonOS_MJPEG.EventReleased -= HandleMJPEGReleased;
 		itsButtonOS_MJPEG.EventReleased += HandleMJPEGReleased;
 	}
 
@@ -194,6 +194,7 @@ public class TTGuiVideoCodecController : TTGuiControl
 		itsButtonMacOS_ProRes4444.SetToggled(false);
 		itsButtonWindows_Hap.SetToggled(false);
 		itsButtonWindows_Lagarith.SetToggled(false);
+		itsButtonWindows_Uncompressed.SetToggled(false);
 		itsAvProManager.SetVideoCodecPriority("H264");
 		TTGlobals.SetSettingVideoCodec("H264");
 	}
@@ -205,6 +206,7 @@ public class TTGuiVideoCodecController : TTGuiControl
 		itsButtonMacOS_ProRes4444.SetToggled(false);
 		itsButtonWindows_Hap.SetToggled(false);
 		itsButtonWindows_Lagarith.SetToggled(false);
+		itsButtonWindows_Uncompressed.SetToggled(false);
 		itsAvProManager.SetVideoCodecPriority("HEVC");
 		TTGlobals.SetSettingVideoCodec("HEVC");
 	}
@@ -216,6 +218,7 @@ public class TTGuiVideoCodecController : TTGuiControl
 		itsButtonMacOS_ProRes4444.SetToggled(false);
 		itsButtonWindows_Hap.SetToggled(false);
 		itsButtonWindows_Lagarith.SetToggled(false);
+		itsButtonWindows_Uncompressed.SetToggled(false);
 		// The stored setting is the full codec name, and LoadSettings matches against this exact
 		// string.
 		itsAvProManager.SetVideoCodecPriority("MJPEG Compressor");
@@ -229,6 +232,7 @@ public class TTGuiVideoCodecController : TTGuiControl
 		itsButtonMacOS_ProRes4444.SetToggled(false);
 		itsButtonWindows_Hap.SetToggled(false);
 		itsButtonWindows_Lagarith.SetToggled(false);
+		itsButtonWindows_Uncompressed.SetToggled(false);
 		// ProRes is chosen by a fixed index rather than by name. LoadSettings must use the same
 		// numbers, 3 for 422 and 4 for 4444.
 		itsAvProManager.SetVideoCodec(3);
@@ -242,6 +246,7 @@ public class TTGuiVideoCodecController : TTGuiControl
 		itsButtonMacOS_ProRes422.SetToggled(false);
 		itsButtonWindows_Hap.SetToggled(false);
 		itsButtonWindows_Lagarith.SetToggled(false);
+		itsButtonWindows_Uncompressed.SetToggled(false);
 		itsAvProManager.SetVideoCodec(4);
 		TTGlobals.SetSettingVideoCodec("ProRes4444");
 	}
@@ -253,8 +258,9 @@ public class TTGuiVideoCodecController : TTGuiControl
 		itsButtonMacOS_ProRes422.SetToggled(false);
 		itsButtonMacOS_ProRes4444.SetToggled(false);
 		itsButtonWindows_Lagarith.SetToggled(false);
-		// No setting is stored here, so this choice is not restored by LoadSettings.
+		itsButtonWindows_Uncompressed.SetToggled(false);
 		itsAvProManager.SetVideoCodecPriority("Hap");
+		TTGlobals.SetSettingVideoCodec("Hap");
 	}
 	private void HandleLagarithReleased(TTGuiButton theButton, PointerEventData theData)
 	{
@@ -264,6 +270,7 @@ public class TTGuiVideoCodecController : TTGuiControl
 		itsButtonMacOS_ProRes422.SetToggled(false);
 		itsButtonMacOS_ProRes4444.SetToggled(false);
 		itsButtonWindows_Hap.SetToggled(false);
+		itsButtonWindows_Uncompressed.SetToggled(false);
 
 		itsAvProManager.SetVideoCodecPriority("Lagarith Lossless Codec");
 		TTGlobals.SetSettingVideoCodec("Lagarith Lossless Codec");
@@ -277,9 +284,8 @@ public class TTGuiVideoCodecController : TTGuiControl
 		itsButtonMacOS_ProRes4444.SetToggled(false);
 		itsButtonWindows_Hap.SetToggled(false);
 		itsButtonWindows_Lagarith.SetToggled(false);
-		// No setting is stored here either, and the other buttons do not include an uncompressed
-		// button to untoggle.
 		itsAvProManager.SetVideoCodecPriority("AVI");
+		TTGlobals.SetSettingVideoCodec("Uncompressed");
 	}
 
 	private bool HasCodecInstalled(String codec)
@@ -326,6 +332,16 @@ public class TTGuiVideoCodecController : TTGuiControl
 		{
 			HandleLoadedButton(itsButtonMacOS_ProRes4444);
 			itsAvProManager.SetVideoCodec(4);
+		}
+		else if (storedSetting == "Hap")
+		{
+			HandleLoadedButton(itsButtonWindows_Hap);
+			itsAvProManager.SetVideoCodecPriority("Hap");
+		}
+		else if (storedSetting == "Uncompressed")
+		{
+			HandleLoadedButton(itsButtonWindows_Uncompressed);
+			itsAvProManager.SetVideoCodecPriority("AVI");
 		}
 
 

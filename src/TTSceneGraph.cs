@@ -16,9 +16,6 @@ public class TTSceneGraph : MonoBehaviour
 	// METHODS
 	//=======================================================================================
 
-	/// <summary>
-	/// The root nodes whose GameObject is active.
-	/// </summary>
 	public List<TTSceneGraphNode> GetSceneGraphRootNodesActive()
 	{
 		return itsRootNodes.FindAll(theNode => theNode.gameObject.activeSelf);

@@ -2,7 +2,7 @@ using RenderHeads.Media.AVProMovieCapture;
 using UnityEngine;
 
 /// <summary>
-/// Hands the codec choice to the AVPro capture component.
+/// Hands the codec choice to the AVPro capture component: a codec name or a codec index.
 /// </summary>
 public class TTVideoRecorderAVPro : MonoBehaviour
 {
@@ -16,18 +16,12 @@ public class TTVideoRecorderAVPro : MonoBehaviour
 	// METHODS
 	//=======================================================================================
 
-	/// <summary>
-	/// Records with this codec, by name.
-	/// </summary>
 	public void SetVideoCodecPriority(string theCodecName)
 	{
 		itsCapture.VideoCodecPriority = new string[] { theCodecName };
 		itsCapture.ForceVideoCodecIndex = -1;
 	}
 
-	/// <summary>
-	/// Records with the codec of this index.
-	/// </summary>
 	public void SetVideoCodec(int theIndex)
 	{
 		itsCapture.ForceVideoCodecIndex = theIndex;

@@ -4,5 +4,5 @@ using UnityEngine;
 
 public static class KGFAccessor
 {
-	public static T GetObject<T>() where T : class => Engine.Behaviours.OfType<T>().FirstOrDefault();
+	public static T GetObject<T>() where T : class => Engine.itsBehaviours.OfType<T>().FirstOrDefault();
 }

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Text;
 using Xunit;
 
@@ -34,9 +35,9 @@ public class JobTests
 	public void ChosenCodecAloneIsToggledHandedOnAndStored()
 	{
 		Scene my = Start("H264;HEVC;MJPEG Compressor;Lagarith Lossless Codec");
-		foreach (string myCase in new[] { "H264=H264=H264", "HEVC=HEVC=HEVC", "MJPEG=MJPEG Compressor=MJPEG Compressor",
+		foreach (string myCase in new[] { "Uncompressed=AVI=Uncompressed", "H264=H264=H264", "HEVC=HEVC=HEVC", "MJPEG=MJPEG Compressor=MJPEG Compressor",
 			"ProRes422=index 3=ProRes422", "ProRes4444=index 4=ProRes4444", "Lagarith=Lagarith Lossless Codec=Lagarith Lossless Codec",
-			"Hap=Hap=Lagarith Lossless Codec" })
+			"Hap=Hap=Hap" })
 		{
 			string[] myExpected = myCase.Split('=');
 			my.Command("tap " + myExpected[0]);
@@ -49,17 +50,17 @@ public class JobTests
 	[Fact]
 	public void SavedCodecIsRestoredAfterStartAndOnEnable()
 	{
-		Do(Start(), "tap HEVC");
+		Do(Start(), "tap Hap");
 		Scene my = Scene.Build();
 		Assert.Empty(Toggled(my));
 		Do(my, "wait 0.1");
-		Assert.Equal(new[] { "HEVC" }, Toggled(my));
-		Assert.Equal("HEVC", my.State()["capture codec"]);
+		Assert.Equal(new[] { "Hap" }, Toggled(my));
+		Assert.Equal("Hap", my.State()["capture codec"]);
 		Do(my, "tap Header");
-		TTGlobals.SetSettingVideoCodec("ProRes4444");
+		TTGlobals.SetSettingVideoCodec("Uncompressed");
 		Do(my, "codecs");
-		Assert.True(my.itsButtons["ProRes4444"].IsToggled());
-		Assert.Equal("index 4", my.State()["capture codec"]);
+		Assert.True(my.itsButtons["Uncompressed"].IsToggled());
+		Assert.Equal("AVI", my.State()["capture codec"]);
 	}
 
 	[Fact]
@@ -75,10 +76,21 @@ public class JobTests
 		Do(my, "language German");
 		Assert.True(my.itsButtons["MJPEG"].IsInteractable());
 		Assert.False(my.itsButtons["Lagarith"].IsInteractable());
+		Assert.Equal("hidden", my.State()["text MJPEG_NoCodecText"]);
 		Environment.SetEnvironmentVariable("AVPRO_VIDEO_CODECS", "Lagarith Lossless Codec");
 		Do(my, "tap Header", "codecs");
 		Assert.True(my.itsButtons["Lagarith"].IsInteractable());
 		Assert.False(my.itsButtons["MJPEG"].IsInteractable());
+		Assert.Equal("hidden", my.State()["text Lagarith_NoCodecText"]);
+		Assert.Equal("shown", my.State()["text MJPEG_NoCodecText"]);
+	}
+
+	[Fact]
+	public void RepeatedChecksKeepOneMJPEGHandler()
+	{
+		Scene my = Do(Start("MJPEG Compressor"), "language German", "tap Header", "codecs");
+		Delegate myHandlers = (Delegate)typeof(TTGuiButton).GetField("EventReleased", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(my.itsButtons["MJPEG"]);
+		Assert.Single(myHandlers.GetInvocationList());
 	}
 
 	[Fact]
