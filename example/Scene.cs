@@ -232,14 +232,15 @@ public class Scene
 					Console.WriteLine("not done: " + myException.Message);
 				}
 			}
-			foreach (KeyValuePair<string, string> myEntry in myScene.State())
+			SortedDictionary<string, string> myState = myScene.State();
+			foreach (KeyValuePair<string, string> myEntry in myState)
 			{
 				if (!myShown.TryGetValue(myEntry.Key, out string myValue) || myValue != myEntry.Value)
 				{
 					Console.WriteLine(myEntry.Key + ": " + myEntry.Value);
 				}
 			}
-			myShown = myScene.State();
+			myShown = myState;
 		}
 	}
 }
