@@ -369,5 +369,8 @@ public class TTGuiVideoCodecController : TTGuiControl
 		HandleMJPEGCodec();
 	}
 
-	
+	private void OnDestroy()
+	{
+		TTGlobals.EventLanguageChanged -= HandleLanguageChanged;
+	}
 }
