@@ -84,10 +84,10 @@ public class TTGuiWorkspace : TTGuiGestureHandler
 		{
 			if (itsPointerIDs.Count == 1)
 			{
-				int theId = itsPointerIDs[0];
+				int myId = itsPointerIDs[0];
 
-				float myDeltaX = itsPointerTotalDeltas[theId].x;
-				float myDeltaY = itsPointerTotalDeltas[theId].y;
+				float myDeltaX = itsPointerTotalDeltas[myId].x;
+				float myDeltaY = itsPointerTotalDeltas[myId].y;
 
 				// Needs more than 15 units of total drag. Horizontal is checked first, so a
 				// diagonal drag of (20, 20) records horizontal.
@@ -146,28 +146,28 @@ public class TTGuiWorkspace : TTGuiGestureHandler
 	{
 		if (itsPointerIDs.Count == 1)
 		{
-			int theId = itsPointerIDs[0];
+			int myId = itsPointerIDs[0];
 
 			// Default horizontal
-			float myDelta = itsPointerDeltas[theId].x;
+			float myDelta = itsPointerDeltas[myId].x;
 
 			// Use vertical delta
 			if (itsAnimationType == TTAnimation.eAnimationType.eLinearTransformVertical)
 			{
-				myDelta = itsPointerDeltas[theId].y;
+				myDelta = itsPointerDeltas[myId].y;
 			}
 
 			// Every active root node gets the same change. For example, a 10 unit delta at 0.01
 			// sensitivity adds 0.1 to each strength, and each change is sent over the network.
 			foreach (TTSceneGraphNode node in itsScenegraph.GetSceneGraphRootNodesActive())
 			{
-				TTSceneGraphAnimations theAnimations = node.GetNodeAnimations();
+				TTSceneGraphAnimations myAnimations = node.GetNodeAnimations();
 
-				float myLinearStrength = theAnimations.GetLinearAnimationStrength();
+				float myLinearStrength = myAnimations.GetLinearAnimationStrength();
 				myLinearStrength += myDelta * itsSensitivityLinearTransform;
 				itsData.SetNodeLinearAnimationStrength(node.GetID(), myLinearStrength);
 
-				itsNetworkClient.SendLinearAnimationStrength(theAnimations);
+				itsNetworkClient.SendLinearAnimationStrength(myAnimations);
 			}
 		}
 	}
@@ -230,12 +230,12 @@ public class TTGuiWorkspace : TTGuiGestureHandler
 				// Flipped nodes get the opposite sign, so the rotation looks the same on screen.
 				float myNodeFactor = node.IsFlippedGlobal() ? -1 : 1;
 
-				TTSceneGraphAnimations theAnimations = node.GetNodeAnimations();
-				float myLinearStrength = theAnimations.GetLinearAnimationStrength();
+				TTSceneGraphAnimations myAnimations = node.GetNodeAnimations();
+				float myLinearStrength = myAnimations.GetLinearAnimationStrength();
 				myLinearStrength += myAngle * itsSensitivityLinearRotation * myNodeFactor;
 				itsData.SetNodeLinearAnimationStrength(node.GetID(), myLinearStrength);
 
-				itsNetworkClient.SendLinearAnimationStrength(theAnimations);
+				itsNetworkClient.SendLinearAnimationStrength(myAnimations);
 			}
 		}
 	}
@@ -364,7 +364,7 @@ public class TTGuiWorkspace : TTGuiGestureHandler
 	/// </summary>
 	private void CalculateCursorPosition()
 	{
-		Vector2 myPos = new Vector2(0, 0);
+		Vector2 myPos = Vector2.zero;
 
 		if (itsPointerIDs.Count == 1)
 		{
