@@ -94,7 +94,7 @@ public class TTGuiVideoCodecController : TTGuiControl
 		HandleMJPEGCodec();
 	}
 
-	private void HandleLanguageChanged(SystemLanguage obj)
+	private void HandleLanguageChanged(SystemLanguage theLanguage)
 	{
 		HandleLagarithCodec();
 		HandleMJPEGCodec();
@@ -155,7 +155,7 @@ public class TTGuiVideoCodecController : TTGuiControl
 		}
 	}
 
-	private void HandleLagarithSettingsReleased(object arg1, PointerEventData arg2)
+	private void HandleLagarithSettingsReleased(object theSender, PointerEventData theData)
 	{
 		// -1 means no Lagarith entry was found, and then no configuration dialog is opened.
 		if (_lagarithCodecIndex != -1)
