@@ -8,10 +8,10 @@ using System.Text;
 using Xunit;
 
 /// <summary>
-/// Each job through the example's scene. The stand-ins' state is global, so the tests of this one
-/// class run one at a time.
+/// The scripts, run through the example's scene. The stand-ins' state is global, so the tests of this
+/// one class run one at a time.
 /// </summary>
-public class JobTests
+public class SceneTests
 {
 	private static Scene Start(string theCodecs = "")
 	{
